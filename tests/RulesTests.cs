@@ -53,3 +53,53 @@ public class RulesTests
         Assert.Equal(0f, sprite.rect.width);
     }
 }
+
+public class OrderTests
+{
+    static ResourcesManager LoadedManager()
+    {
+        UnityEngine.Player.Clear();
+        var manager = ResourcesManager.instance;
+        manager.LoadData(null);
+        manager.MaterialList.AddRange(manager.ResDataList.Where(d => d.Restype == (int)ResourcesType.Mask));
+        return manager;
+    }
+
+    [Fact]
+    public void LevelOneOrderHasNoToiletAndAnOpenMaterial()
+    {
+        var manager = LoadedManager();
+        var open = manager.MaterialList.Take(3).Select(d => d.ResId).ToList();
+        for (int i = 0; i < 30; i++)
+        {
+            manager.CustomsPass(1, null);
+            var types = manager.OrderIdList.Select(id => manager.ResDataList.Find(d => d.ResId == id).Restype).ToList();
+            Assert.DoesNotContain((int)ResourcesType.Toilet, types);
+            Assert.Contains(manager.OrderIdList[0], open);
+        }
+    }
+
+    [Fact]
+    public void NoOrderRepeatsAnId()
+    {
+        var manager = LoadedManager();
+        for (int level = 1; level <= 7; level++)
+        {
+            for (int i = 0; i < 10; i++)
+            {
+                List<int> order = null;
+                manager.CustomsPass(level, ids => order = ids);
+                Assert.Equal(order.Count, order.Distinct().Count());
+            }
+        }
+    }
+
+    [Fact]
+    public void LevelEightCallsNothingBack()
+    {
+        var manager = LoadedManager();
+        bool called = false;
+        manager.CustomsPass(8, ids => called = true);
+        Assert.False(called);
+    }
+}
