@@ -101,4 +101,171 @@ public class PlayTests
         Player.Wait(0.3f);
         Assert.NotSame(frame, view.Gif.sprite.texture);
     }
+
+    [Fact]
+    public void HoverGrowsItemAndShowsSelect()
+    {
+        var view = StartGame();
+        var item = view.GrooveGroup.GetChild(0).GetComponent<CommonItem>();
+        Player.Hover("GrooveGroup/0");
+        Assert.Equal(1.05f, item.scale.localScale.x);
+        Assert.True(item.Select.gameObject.activeSelf);
+        Player.Leave("GrooveGroup/0");
+        Assert.Equal(1f, item.scale.localScale.x);
+        Assert.False(item.Select.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void CleanserOnFaceShowsTheLevelsMask()
+    {
+        var view = StartGame();
+        Player.Drag("facialCleanser", "Face");
+        Assert.Contains("image " + view.CurMaskData.color, Player.Screen("showIcon"));
+        Assert.True(view.wan.gameObject.activeSelf);
+        Assert.Equal(Color.white, view.wan_color.color);
+    }
+
+    [Fact]
+    public void ItemsDroppedOnTheBowlJoinIt()
+    {
+        var view = StartGame();
+        Player.Drag("facialCleanser", "Face");
+        Player.Drag("GrooveGroup/3", "wan");
+        Player.Drag(PathOf(Manager.OrderIdList[0]), "-");
+        Assert.Equal(0, view.wanScrollView.content.childCount);
+        Assert.Equal(1, GameObject.Find("UIRoot").transform.childCount);
+        Player.Drag(PathOf(Manager.OrderIdList[0]), "wan");
+        Assert.Equal(1, view.wanScrollView.content.childCount);
+        Assert.Equal(ColorEX.CreateColor(view.CurMaskData.color), view.wan_color.color);
+        Assert.False(view.FinishButton.gameObject.activeSelf);
+        Player.Drag(PathOf(Tool()), "wan");
+        Assert.True(view.FinishButton.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void FinishShowsTheMaskOrBadMask()
+    {
+        var view = StartGame();
+        Mix(Manager.OrderIdList);
+        Assert.False(view.wan.gameObject.activeSelf);
+        Assert.Contains("image " + view.CurMaskData.color, Player.Screen("FacialMaskIcon"));
+        view = StartGame();
+        Mix(new[] { Tool() });
+        Assert.Same(view.BadMask, view.FacialMaskIcon.sprite);
+    }
+
+    [Fact]
+    public void RightMaskLevelsUpAndWrongOneOffersRestart()
+    {
+        var view = StartGame();
+        Mix(Manager.OrderIdList);
+        Player.Drag("FacialMask", "Face");
+        Assert.True(view.Levelup.gameObject.activeInHierarchy);
+        Assert.Equal(1, CountQuits(() => Player.Click("ExitButton")));
+        view = StartGame();
+        Mix(new[] { Tool() });
+        Player.Drag("FacialMask", "Face");
+        Assert.True(view.Restart.gameObject.activeInHierarchy);
+        Assert.False(view.Levelup.gameObject.activeSelf);
+        Assert.Equal(1, CountQuits(() => Player.Click("Exit_Button")));
+    }
+
+    [Fact]
+    public void SevenLevelsWinAndQuitAfterTheVideo()
+    {
+        var view = StartGame();
+        for (int level = 1; level <= 7; level++)
+        {
+            Mix(Manager.OrderIdList);
+            Player.Drag("FacialMask", "Face");
+            if (level < 7)
+                Player.Click("ContinueButton");
+        }
+        Assert.True(view.Win.gameObject.activeInHierarchy);
+        Assert.True(view.MP.isPlaying);
+        Assert.Equal(0, CountQuits(() => Player.Wait(2.9f)));
+        Assert.Equal(1, CountQuits(() => Player.Wait(0.2f)));
+    }
+
+    [Fact]
+    public void MaskOnBinEmptiesTheBowl()
+    {
+        var view = StartGame();
+        Mix(Manager.OrderIdList);
+        Player.Drag("FacialMask", "laji");
+        Assert.False(view.FacialMask.gameObject.activeSelf);
+        Assert.True(view.wan.gameObject.activeSelf);
+        Assert.Equal(0, view.wanScrollView.content.childCount);
+    }
+
+    [Fact]
+    public void ContinueOpensTheNextLevel()
+    {
+        var view = StartGame();
+        Mix(Manager.OrderIdList);
+        Player.Drag("FacialMask", "Face");
+        Player.Click("ContinueButton");
+        Assert.Equal(2, view.CurrentPassNum);
+        Assert.False(view.LevelupPanel.activeSelf);
+        Assert.Equal(4, view.order_s.childCount);
+        Assert.False(view.GrooveGroup.GetChild(3).GetComponent<CommonItem>().Lib.gameObject.activeSelf);
+        Assert.Matches("#3C3CC8|#C83C3C", Player.Screen("Gif"));
+    }
+
+    [Fact]
+    public void RestartGoesBackToLevelOne()
+    {
+        var view = StartGame();
+        Mix(Manager.OrderIdList);
+        Player.Drag("FacialMask", "Face");
+        Player.Click("ContinueButton");
+        var firstSlot = view.GrooveGroup.GetChild(0).gameObject;
+        Mix(new[] { Tool() });
+        Player.Drag("FacialMask", "Face");
+        Player.Click("RestartButton");
+        Assert.Equal(1, view.CurrentPassNum);
+        Assert.True(firstSlot == null);
+        Assert.Equal(9, view.GrooveGroup.childCount);
+        Assert.True(view.GrooveGroup.GetChild(3).GetComponent<CommonItem>().Lib.gameObject.activeSelf);
+        Assert.Equal(3, Manager.OrderIdList.Count);
+    }
+
+    [Fact]
+    public void SoundButtonMutesTheMusic()
+    {
+        var view = StartGame();
+        var music = Camera.main.GetComponent<AudioSource>();
+        var icon = view.SoundButton.GetComponent<UnityEngine.UI.Image>();
+        Player.Click("SoundButton");
+        Assert.True(music.mute);
+        Assert.Same(view.UnSoundSprite, icon.sprite);
+        Player.Click("SoundButton");
+        Assert.False(music.mute);
+        Assert.Same(view.SoundSprite, icon.sprite);
+    }
+
+    [Fact]
+    public void PressPlaysTheClickSound()
+    {
+        LoadScene();
+        var view = UIKit.OpenPanel<GameView>();
+        Player.Frame();
+        var click = view.GetComponent<AudioSource>();
+        Assert.False(click.isPlaying);
+        Player.Click("Face");
+        Assert.True(click.isPlaying);
+        Assert.Same(view.MouseClip, click.clip);
+    }
+
+    [Fact]
+    public void OrderSlidesDownAndBack()
+    {
+        var view = StartGame();
+        Player.Wait(1.1f);
+        Assert.Equal(-300f, view.order_s.anchoredPosition.y);
+        Player.Wait(7.5f);
+        Assert.Equal(-300f, view.order_s.anchoredPosition.y);
+        Player.Wait(1.6f);
+        Assert.Equal(0f, view.order_s.anchoredPosition.y);
+    }
 }
