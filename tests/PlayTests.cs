@@ -43,6 +43,13 @@ public class PlayTests
         Player.Click("FinishButton");
     }
 
+    // Mixes the ids, then lays the mask on the face.
+    static void Apply(IEnumerable<int> ids)
+    {
+        Mix(ids);
+        Player.Drag("FacialMask", "Face");
+    }
+
     static int Tool() => Manager.OrderIdList.First(id => Data(id).Restype == (int)ResourcesType.Treater);
 
     static int CountQuits(Action act)
@@ -158,13 +165,11 @@ public class PlayTests
     public void RightMaskLevelsUpAndWrongOneOffersRestart()
     {
         var view = StartGame();
-        Mix(Manager.OrderIdList);
-        Player.Drag("FacialMask", "Face");
+        Apply(Manager.OrderIdList);
         Assert.True(view.Levelup.gameObject.activeInHierarchy);
         Assert.Equal(1, CountQuits(() => Player.Click("ExitButton")));
         view = StartGame();
-        Mix(new[] { Tool() });
-        Player.Drag("FacialMask", "Face");
+        Apply(new[] { Tool() });
         Assert.True(view.Restart.gameObject.activeInHierarchy);
         Assert.False(view.Levelup.gameObject.activeSelf);
         Assert.Equal(1, CountQuits(() => Player.Click("Exit_Button")));
@@ -176,8 +181,7 @@ public class PlayTests
         var view = StartGame();
         for (int level = 1; level <= 7; level++)
         {
-            Mix(Manager.OrderIdList);
-            Player.Drag("FacialMask", "Face");
+            Apply(Manager.OrderIdList);
             if (level < 7)
                 Player.Click("ContinueButton");
         }
@@ -202,8 +206,7 @@ public class PlayTests
     public void ContinueOpensTheNextLevel()
     {
         var view = StartGame();
-        Mix(Manager.OrderIdList);
-        Player.Drag("FacialMask", "Face");
+        Apply(Manager.OrderIdList);
         Player.Click("ContinueButton");
         Assert.Equal(2, view.CurrentPassNum);
         Assert.False(view.LevelupPanel.activeSelf);
@@ -216,12 +219,10 @@ public class PlayTests
     public void RestartGoesBackToLevelOne()
     {
         var view = StartGame();
-        Mix(Manager.OrderIdList);
-        Player.Drag("FacialMask", "Face");
+        Apply(Manager.OrderIdList);
         Player.Click("ContinueButton");
         var firstSlot = view.GrooveGroup.GetChild(0).gameObject;
-        Mix(new[] { Tool() });
-        Player.Drag("FacialMask", "Face");
+        Apply(new[] { Tool() });
         Player.Click("RestartButton");
         Assert.Equal(1, view.CurrentPassNum);
         Assert.True(firstSlot == null);
