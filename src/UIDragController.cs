@@ -114,12 +114,10 @@ public class UIDragController : MonoBehaviour, IBeginDragHandler, IDragHandler, 
     }
     private void OnPointerEnter(PointerEventData eventData)
     {
-        // A drop whose raycast hit is at depth 0 while dragging is ignored.
-        if (eventData.pointerCurrentRaycast.depth == 0 && isDragging)
-            return;
-        // The drop target is identified by its tag: "target", "finish" or "push".
+        // The drop target is identified by its tag: "target", "finish" or "push". A drop on nothing
+        // (null tag) hits no target, so the drag ends there too.
         objectTag = eventData.pointerCurrentRaycast.gameObject != null ? eventData.pointerCurrentRaycast.gameObject.tag : null;
-        if (objectTag != null && isDragging)
+        if (isDragging)
         {
             //target目标物检测
             if (objectTag == "target"&& Type!=ResourcesType.Box)

@@ -196,6 +196,9 @@ public class PlayTests
     {
         var view = StartGame();
         Mix(Manager.OrderIdList);
+        Player.Drag("FacialMask", "-");
+        Assert.True(view.FacialMaskIcon.enabled);
+        Assert.Equal(1, GameObject.Find("UIRoot").transform.childCount);
         Player.Drag("FacialMask", "laji");
         Assert.False(view.FacialMask.gameObject.activeSelf);
         Assert.True(view.wan.gameObject.activeSelf);
