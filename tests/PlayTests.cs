@@ -110,6 +110,24 @@ public class PlayTests
     }
 
     [Fact]
+    public void ShelfItemWithoutASlotIsLeftOut()
+    {
+        var config = Path.Combine(Application.streamingAssetsPath, "Config.xml");
+        var original = File.ReadAllText(config);
+        try
+        {
+            File.WriteAllText(config, original.Replace("</ArrayOfResData>", "<ResData><ResId>399</ResId><Restype>2</Restype><showName>argan</showName></ResData></ArrayOfResData>"));
+            var view = StartGame();
+            Assert.Equal(9, view.GrooveGroup.childCount);
+            Assert.Equal(1, view.Group.Find("olive").childCount);
+        }
+        finally
+        {
+            File.WriteAllText(config, original);
+        }
+    }
+
+    [Fact]
     public void HoverGrowsItemAndShowsSelect()
     {
         var view = StartGame();

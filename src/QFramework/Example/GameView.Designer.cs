@@ -175,7 +175,7 @@ namespace QFramework.Example
 				}
 				else
 				{
-					RectTransform rt = Group.Find(list[i].showName).GetComponent<RectTransform>();
+					RectTransform rt = Group.Find(list[i].showName)?.GetComponent<RectTransform>();
 					if (rt != null)
 					{
 						CreateItem(rt, list[i]);
