@@ -104,9 +104,12 @@ public class PlayTests
         Assert.Equal(new[] { 1, 2, 3 }, order.Select(id => Data(id).Restype));
         Assert.Equal(3, view.order_s.childCount);
         Assert.Same(view.facialCleanser.Find("Icon").GetComponent<UnityEngine.UI.Image>().sprite, view.showIcon.sprite);
-        var frame = view.Gif.sprite.texture;
+        var sprite = view.Gif.sprite;
+        Player.Frame();
+        Assert.Same(sprite, view.Gif.sprite);
         Player.Wait(0.3f);
-        Assert.NotSame(frame, view.Gif.sprite.texture);
+        Assert.NotSame(sprite.texture, view.Gif.sprite.texture);
+        Assert.False(sprite);
     }
 
     [Fact]

@@ -42,6 +42,8 @@ namespace UnityEngine
                 c.gameObject.components.Remove(c);
                 c.destroyed = true;
             }
+            else
+                obj.destroyed = true;
         }
 
         // Copies the tree and its components, pointing references inside the original at the copies.

@@ -486,8 +486,10 @@ namespace QFramework.Example
 			{
 				time += Time.deltaTime; // 获取累计时间
 				int frameIndex = (int)(time * fps) % tex2DList.Count;
-				if (Gif != null)
+				// A sprite is made only when the frame changes, and the one it replaces is destroyed.
+				if (Gif != null && (Gif.sprite == null || Gif.sprite.texture != tex2DList[frameIndex]))
 				{
+					Destroy(Gif.sprite);
 					Gif.sprite = Sprite.Create(tex2DList[frameIndex], new Rect(0, 0, tex2DList[frameIndex].width, tex2DList[frameIndex].height), new Vector2(0.5f, 0.5f));
 				}
 			}
