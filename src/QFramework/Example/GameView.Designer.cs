@@ -326,7 +326,6 @@ namespace QFramework.Example
 			Sprite sp = ResourcesManager.instance.LoadIcon(maskPath);
 			if (sp == null)
 			{
-				LoadMask(callback);
 				return;
 			}
 			callback?.Invoke(sp);
