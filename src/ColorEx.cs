@@ -10,9 +10,7 @@ public static class ColorEX
     /// <returns>转换后unity颜色类型.</returns>
     public static Color CreateColor(string colorString)
     {
-        // The variables are named r, b, g, but they are assigned in r, g, b order to match
-        // "rrggbb".
-        float r = 0f, b = 0f, g = 0f;
+        float r = 0f, g = 0f, b = 0f;
         if (colorString.Contains("#"))
             colorString = colorString.Replace("#", "");
         //先全转化为小写 再把所有不属于 a~f的字符转换为空
@@ -21,11 +19,11 @@ public static class ColorEX
         {
             char[] values = colorString.ToCharArray();
             r = System.Convert.ToInt32(values[0] + values[1].ToString(), 16);
-            b = System.Convert.ToInt32(values[2] + values[3].ToString(), 16);
-            g = System.Convert.ToInt32(values[4] + values[5].ToString(), 16);
+            g = System.Convert.ToInt32(values[2] + values[3].ToString(), 16);
+            b = System.Convert.ToInt32(values[4] + values[5].ToString(), 16);
         }
         // Alpha is always 1.
-        return new Color(r / 255.0f, b / 255.0f, g / 255.0f);
+        return new Color(r / 255.0f, g / 255.0f, b / 255.0f);
     }
 
     /// <summary>
@@ -36,7 +34,7 @@ public static class ColorEX
     /// <param name="colorString">Color string.</param>
     public static Color CreateColor(this Color color, string colorString)
     {
-        float r = 0f, b = 0f, g = 0f;
+        float r = 0f, g = 0f, b = 0f;
         if (colorString.Contains("#"))
             colorString = colorString.Replace("#", "");
         //先全转化为小写 再把所有不属于 a~f的字符转换为空
@@ -45,10 +43,10 @@ public static class ColorEX
         {
             char[] values = colorString.ToCharArray();
             r = System.Convert.ToInt32(values[0] + values[1].ToString(), 16);
-            b = System.Convert.ToInt32(values[2] + values[3].ToString(), 16);
-            g = System.Convert.ToInt32(values[4] + values[5].ToString(), 16);
+            g = System.Convert.ToInt32(values[2] + values[3].ToString(), 16);
+            b = System.Convert.ToInt32(values[4] + values[5].ToString(), 16);
         }
-        color = new Color(r / 255.0f, b / 255.0f, g / 255.0f);
+        color = new Color(r / 255.0f, g / 255.0f, b / 255.0f);
         return color;
     }
     /// <summary>
