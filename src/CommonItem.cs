@@ -54,9 +54,9 @@ public class CommonItem : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
         string file = (ResourcesType)_resData.Restype + "/" + _resData.showName;
         string Img = "";
         string SelectImg = "";
-        // Type 1 has three files: "_l.png" for the icon, "_ls.png" for the highlight and "_s.png"
+        // Mask items have three files: "_l.png" for the icon, "_ls.png" for the highlight and "_s.png"
         // for the drag image. Other types use ".png" for the icon and "_s.png" for the highlight.
-        if (_resData.Restype == 1)
+        if (_resData.Restype == (int)ResourcesType.Mask)
         {
             Img = file + showIconPath;
             SelectImg = file + selectIconPath;
@@ -76,8 +76,8 @@ public class CommonItem : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
         _comPath = Path.Combine(Application.streamingAssetsPath, SelectImg);
         Select.sprite = ResourcesManager.instance.LoadIcon(_comPath);
         Select.SetNativeSize();
-        // Non-type-1 items drag the same sprite they show.
-        if (_resData.Restype != 1)
+        // Other items drag the same sprite they show.
+        if (_resData.Restype != (int)ResourcesType.Mask)
         {
             DragImage = ShowIcon.sprite;
         }

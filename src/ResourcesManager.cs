@@ -226,7 +226,7 @@ public class ResourcesManager : SingletonMonoBehaviour<ResourcesManager>
         {
             //在文件路径没有图片
             //创建一个空图片
-            m_sprite = Sprite.Create(new Texture2D(100, 100), new Rect(0, 0, 0, 0), new Vector2(0, 0));
+            m_sprite = Sprite.Create(new Texture2D(100, 100), new Rect(0, 0, 0, 0), Vector2.zero);
             Debug.LogError("读取路径不存在" + path);
         }
         return m_sprite;

@@ -294,7 +294,7 @@ namespace QFramework.Example
 			var go = Instantiate(CommonItem.gameObject , content , true);
 			go.SetActive(true);
 			go.transform.localPosition = Vector3.zero;
-			go.transform.localScale = new Vector3(1,1,1);
+			go.transform.localScale = Vector3.one;
 			go.GetComponent<RectTransform>().sizeDelta = content.sizeDelta;
 			CommonItem img = go.GetComponent<CommonItem>();
 			img.InitEvent(resData , index);
