@@ -27,7 +27,7 @@ public class SingletonMonoBehaviour<T> : MonoBehaviour where T : SingletonMonoBe
                     GameObject.DontDestroyOnLoad(t_go);
                 }
                 // A component is added even if one already exists on that object.
-                _classInstance = t_go.AddComponent<T>() as T;
+                _classInstance = t_go.AddComponent<T>();
                 _classInstance.enabled = true;
             }
             return _classInstance;

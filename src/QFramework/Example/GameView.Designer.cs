@@ -201,8 +201,7 @@ namespace QFramework.Example
 				ResourcesManager.instance.MaterialList.AddRange(targetDatas);
 				for (int i = 0; i < targetDatas.Count; i++)
 				{
-					int index = i;
-					CreateItem(GrooveGroup, targetDatas[i], index);
+					CreateItem(GrooveGroup, targetDatas[i], i);
 				}
 				CustomsPassEvent();
 			});
@@ -233,10 +232,10 @@ namespace QFramework.Example
 			tex2DList.Clear();
 			materialIdList.Clear();
 			ResourcesManager.instance.CustomsPass(CurrentPassNum, (orderlist) => {
-				LevelupPanel.gameObject.SetActive(false);
+				LevelupPanel.SetActive(false);
 				CreateOrderItem(orderlist);
 			});
-			string path = $@"Gif/{CurrentPassNum.ToString()}.gif";
+			string path = $@"Gif/{CurrentPassNum}.gif";
 			string gifPath = Path.Combine(Application.streamingAssetsPath, path);
 			ResourcesManager.instance.LoadGif(gifPath, (list) => {
 				tex2DList.AddRange(list);
@@ -310,7 +309,7 @@ namespace QFramework.Example
 		private void CreateCurMask()
 		{	
 			if (CurMaskData == null) return;
-			string icon = $@"{ResourcesType.FacialMask.ToString()}/{CurMaskData.showName}_mask.png";
+			string icon = $@"{ResourcesType.FacialMask}/{CurMaskData.showName}_mask.png";
 			maskPath = Path.Combine(Application.streamingAssetsPath, icon);
 			LoadMask(sprite => {
 				CurMaskSprite = sprite;
@@ -385,7 +384,7 @@ namespace QFramework.Example
 			if (!ResourcesManager.instance.FirstStep && !cleaners)
 			{
 				ResourcesManager.instance.FirstStep = true;
-				LevelupPanel.gameObject.SetActive(true);
+				LevelupPanel.SetActive(true);
 				Levelup.gameObject.SetActive(false);
 				Restart.gameObject.SetActive(false);
 				if (ResourcesManager.instance.CheckOrder(materialIdList))
@@ -439,8 +438,7 @@ namespace QFramework.Example
 			}
 			wanObjs.Clear();
 
-			var posy = wan.anchoredPosition.y + 50f;
-			Vector2 Pos = new Vector2(wan.anchoredPosition.x, posy);
+			Vector2 Pos = new Vector2(wan.anchoredPosition.x, wan.anchoredPosition.y + 50f);
 			DOTween.To(() => Pos, (x) => wan.anchoredPosition = x,_initWanPos, 0.5f);
 		}
 		/// <summary>
@@ -449,8 +447,7 @@ namespace QFramework.Example
 		private void ResetOrderPos()
 		{
 			m_Time = 0;
-			float num = _initOrderPos.y - orderContent.sizeDelta.y;
-			Vector2 pos = new Vector2(_initOrderPos.x , num);
+			Vector2 pos = new Vector2(_initOrderPos.x , _initOrderPos.y - orderContent.sizeDelta.y);
 			_orderTween = DOTween.To(() => _initOrderPos, (x) => orderContent.anchoredPosition = x , pos, 1).OnComplete(() =>
 			{
 				isStart= true;
