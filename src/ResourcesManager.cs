@@ -99,27 +99,27 @@ public class ResourcesManager : SingletonMonoBehaviour<ResourcesManager>
         fatList.AddRange(FatList);
 
         //是否添加厕所
-        bool state = RandomToilet();
+        bool hasToilet = RandomToilet();
         // The order has index+1 ingredient slots, or index slots when a toilet takes one.
-        int matLumnum = state ? this.PassIndex : this.PassIndex + 1;
+        int matFatNum = hasToilet ? this.PassIndex : this.PassIndex + 1;
         // The upper bound is exclusive, so matNum ranges from 1 to Count-2. For level 3 (Count 5)
         // it is 1 to 3.
         matNum = Random.Range(1, matList.Count - 1);
         // For example, at level 3 with no toilet, 4 slots with matNum 1 gives fatNum 3.
-        fatNum = matLumnum - matNum;
+        fatNum = matFatNum - matNum;
         // Fats are capped at 3, and any extra slots move back to materials.
         if (fatNum >= 4)
         {
             //脂肪种类最多为3
             fatNum = 3;
-            matNum = matLumnum - fatNum;
+            matNum = matFatNum - fatNum;
         }
         // Order: materials, then fats, then one tool, then an optional toilet. CheckOrder ignores
         // order, though.
         RandomMaterial();
         RandomFat();
         RandomTreater();
-        if (state)
+        if (hasToilet)
         {
             OrderIdList.Add(Toilet.ResId);
         }

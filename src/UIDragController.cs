@@ -109,10 +109,10 @@ public class UIDragController : MonoBehaviour, IBeginDragHandler, IDragHandler, 
     {
         // The drop is resolved with the pointer raycast at release, and the view's drag reference
         // is always cleared afterwards.
-        OnPointerEnter(eventData);
+        HandleDrop(eventData);
         m_view.DragObjs = null;
     }
-    private void OnPointerEnter(PointerEventData eventData)
+    private void HandleDrop(PointerEventData eventData)
     {
         // The drop target is identified by its tag: "target", "finish" or "push". A drop on nothing
         // (null tag) hits no target, so the drag ends there too.

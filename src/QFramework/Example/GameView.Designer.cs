@@ -189,11 +189,11 @@ namespace QFramework.Example
 		{
 			targetDatas.Clear();
 			ResourcesManager.instance.MaterialList.Clear();
-			List<CommonItem> ss = _commonItems.Where(Q => Q._resData.Restype == (int)ResourcesType.Mask).ToList();
-			for (int i = 0; i < ss.Count; i++)
+			List<CommonItem> oldMaskItems = _commonItems.Where(Q => Q._resData.Restype == (int)ResourcesType.Mask).ToList();
+			for (int i = 0; i < oldMaskItems.Count; i++)
 			{
-				Destroy(ss[i].gameObject);
-				_commonItems.Remove(ss[i]);
+				Destroy(oldMaskItems[i].gameObject);
+				_commonItems.Remove(oldMaskItems[i]);
 			}
 			_maskItems.Clear();
 			RandomIndex(() =>
@@ -212,8 +212,8 @@ namespace QFramework.Example
 		{
 			if (materialDatas.Count > 0)
 			{
-				int rds = UnityEngine.Random.Range(0, materialDatas.Count);
-				ResData res = materialDatas[rds];
+				int index = UnityEngine.Random.Range(0, materialDatas.Count);
+				ResData res = materialDatas[index];
 				if (res != null)
 				{
 					targetDatas.Add(res);
@@ -295,12 +295,12 @@ namespace QFramework.Example
 			go.transform.localPosition = Vector3.zero;
 			go.transform.localScale = Vector3.one;
 			go.GetComponent<RectTransform>().sizeDelta = content.sizeDelta;
-			CommonItem img = go.GetComponent<CommonItem>();
-			img.InitEvent(resData , index);
-			_commonItems.Add(img);
+			CommonItem item = go.GetComponent<CommonItem>();
+			item.InitEvent(resData , index);
+			_commonItems.Add(item);
 			if (resData.Restype == (int)ResourcesType.Mask)
 			{
-				_maskItems.Add(img);
+				_maskItems.Add(item);
 			}
 		}
 		/// <summary>
